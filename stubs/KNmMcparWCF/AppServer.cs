@@ -163,14 +163,15 @@ namespace KNmMcparWCF
                         rows.Add(row);
                     }
                 }
+                pDataOUT = rows.ToArray();
+                return 0;
             }
             catch (SqliteException error)
             {
+                pDataOUT = new object[0];
                 pStError = error.Message;
-                rows.Clear();
+                return 1;
             }
-            pDataOUT = rows.ToArray();
-            return pStError == "" ? 0 : 1;
         }
 
         public void Dispose()
