@@ -295,13 +295,13 @@ namespace KNmMcparBD
             {
                 p_data_out = 0;
                 p_txtError = error.Message;                
-                return 0;
+                return 1;
             }
             catch (TimeoutException error)
             {
                 p_data_out = 0;
                 p_txtError = error.Message;
-                return 0;
+                return 1;
             }
             catch (Exception error)
             {

@@ -44,6 +44,9 @@ namespace KNmMcparBD.Tests
             Assert.Contains("rechazado", error);
             Login();
             Assert.Equal(new object[] { "ana" }, (object[])dataOut);
+            host.Close();
+            host = KNmMcparWCF.Program.Open(port);
+            Assert.Equal(1, server.ProgramLogin(new object[] { "ana", "clave" }, out dataOut, out error));
         }
 
         [Fact]
