@@ -19,8 +19,8 @@ namespace KNmMcparBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
 
 
         #region
@@ -244,7 +244,7 @@ namespace KNmMcparBD
 
         private void InicializaServer()
         {
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_host, g_port);
 
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
@@ -252,12 +252,12 @@ namespace KNmMcparBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
 
-            com = new ServiceWrapper<IKNmMcparWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKNmMcparWCF>(host, port).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
