@@ -113,7 +113,7 @@ namespace KNmMcparBD
             else
             {
                 objData = new object[1];
-                objData[0] = ""; ;
+                objData[0] = "";
             }
 
             try
@@ -274,7 +274,7 @@ namespace KNmMcparBD
                 g_data_in = p_data_in;
 
                 object[] objData;
-                objData = (object[])(p_data_in);
+                objData = (object[])p_data_in;
 
                 object[] objDataOut;
                 int RetVal;
@@ -443,11 +443,7 @@ namespace KNmMcparBD
                 object[] objData;
                 objData = (object[])pDataIN;
 
-                int retVal;
-
-                retVal = com.GenerarRMT(objData);
-
-                return retVal;
+                return com.GenerarRMT(objData);
             }
             catch (FaultException error)
             {
